@@ -158,6 +158,10 @@ namespace Tests
             Assert.Equal(new[] { "NT.6.1", "NT.10" }, Strings(set));
             Assert.True(set.Contains(new OSInfo("NTia64.10.0.3")));
             Assert.False(set.Contains(new OSInfo("NT.6.2")));
+
+            // A narrower stored entry is not widened by a target that differs in another field.
+            OSInfoSet narrow = new OSInfoSet { new OSInfo("NTx86.6.1.1"), new OSInfo("NTamd64.6.1"), new OSInfo("NTx86.10.0.1"), new OSInfo("NT.10.0.3") };
+            Assert.Equal(new[] { "NTx86.6.1.0x1", "NTamd64.6.1", "NTx86.10.0.0x1", "NT.10.0.0x3" }, Strings(narrow));
         }
 
         [Fact]

@@ -83,13 +83,14 @@ namespace DriverDetection
                 return false;
             }
             // Each subKey contains information about a device's configuration
+            using (deviceEnumerationRoot)
             foreach (var deviceSubKeyName in deviceEnumerationRoot.GetSubKeyNames())
             {
                 try
                 {
                     
                     // Open device registry table
-                    var deviceSubKey = deviceEnumerationRoot.OpenSubKey(deviceSubKeyName);
+                    using (var deviceSubKey = deviceEnumerationRoot.OpenSubKey(deviceSubKeyName))
                     
                     // GetValue returns null when a device key lacks the value, so ToString throws;
                     // the catch below turns that into skipping this device, and the search moves

@@ -52,9 +52,11 @@ namespace Intel.Deployment
                 // NTamd64.6.1 removes it and stores NT.6.1. With no such entry the Arch is put
                 // back.
                 mergedOS.Arch = null;
-                if (osList.FirstOrDefault(x => mergedOS.isSubset(x)) != null)
+                Predicate<OSInfo> otherArch = x => x.MajorVer == mergedOS.MajorVer && x.MinorVer == mergedOS.MinorVer &&
+                    x.ProductType == mergedOS.ProductType && x.SuiteMask == mergedOS.SuiteMask;
+                if (osList.FirstOrDefault(x => otherArch(x)) != null)
                 {
-                    osList.RemoveAll(x => mergedOS.isSubset(x));
+                    osList.RemoveAll(otherArch);
                 }
                 else
                 {
@@ -67,9 +69,11 @@ namespace Intel.Deployment
             if (os.ProductType.HasValue)
             {
                 mergedOS.ProductType = null;
-                if (osList.FirstOrDefault(x => mergedOS.isSubset(x)) != null)
+                Predicate<OSInfo> otherProductType = x => x.Arch == mergedOS.Arch && x.MajorVer == mergedOS.MajorVer &&
+                    x.MinorVer == mergedOS.MinorVer && x.SuiteMask == mergedOS.SuiteMask;
+                if (osList.FirstOrDefault(x => otherProductType(x)) != null)
                 {
-                    osList.RemoveAll(x => mergedOS.isSubset(x));
+                    osList.RemoveAll(otherProductType);
                 }
                 else
                 {

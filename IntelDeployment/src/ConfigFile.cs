@@ -743,7 +743,7 @@ namespace Intel.Deployment
             { return 0; }
         }
 
-        #region IXSerializable members
+        #region IXmlSerializable members
 
         System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema()
         {
